@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class HealthIndicator : MonoBehaviour {
+    GameObject p;
+
+    public BotController botc;
+
+    public Transform ind;
+    public Transform indb;
+
+
+    public float proc;
+
+    void Awake() {
+        p = GameObject.Find( "Camera" );
+    }
+
+    void Update() {
+
+        // Health bar fill; proc is clamped at 0 when health goes negative, so the two scales stay
+        // within 0..1 below zero health.
+        proc = (float)botc.healthCurrent / (float)botc.healthMax;
+        if ( proc < 0 ) proc = 0;
+
+        ind.localScale = new Vector3( proc, 1f, 1f );
+        indb.localScale = new Vector3( 1f - proc, 1f, 1f );
+
+        transform.LookAt( p.transform.position );
+
+    }
+}
