@@ -866,6 +866,7 @@ public class PlayerController:MonoBehaviour {
 
 
             UpdateMovement();
+            RotatePlayer();
             UpdateMissionCheck();
             UpdateSwim();
 
