@@ -125,6 +125,7 @@ public class PlayerController:MonoBehaviour {
         }
 
         evolveXP.text = "XP " + gm.playerInfo.XP.ToString();
+        gm.SavePlayerData();
 
 
     }
@@ -737,6 +738,9 @@ public class PlayerController:MonoBehaviour {
         barEnergy.SetMax( energyMax );
         barFood.SetMax( foodMax );
         barOO.SetMax( 100 );
+        barHealthE.SetMax( healthMax );
+        barEnergyE.SetMax( energyMax );
+        barFoodE.SetMax( foodMax );
 
 
         // Saved stats must be loaded before being copied into the current values below.
@@ -776,6 +780,9 @@ public class PlayerController:MonoBehaviour {
         barEnergy.SetCurrent( energyCurrent );
         barFood.SetCurrent( foodCurrent );
         barOO.SetCurrent( airCurrent );
+        barHealthE.SetCurrent( gm.playerInfo.PHEALTH );
+        barEnergyE.SetCurrent( gm.playerInfo.PENERGY );
+        barFoodE.SetCurrent( gm.playerInfo.PFOOD );
 
 
         gm.playerInfo.XP = 0;
