@@ -363,9 +363,7 @@ public class PlayerController:MonoBehaviour {
 
     public void PlayerFood() {
 
-        // && binds tighter than ||, so an active food button starts eating even while another
-        // action is running.
-        if ( btnFood.activeSelf || btnwater.activeSelf && eatf == 0 && attackf == 0 ) {
+        if ( ( btnFood.activeSelf || btnwater.activeSelf ) && eatf == 0 && attackf == 0 ) {
 
             animstate = 3;
             eatf = eattimer;
