@@ -36,15 +36,12 @@ public class GameTests : IDisposable {
         Do( "press ChangeState Game", "run 0.1" );
     }
 
-    void Attacks( int n ) {
-        for ( int i = 0; i < n; i++ ) {
-            Do( "press PlayerAttack", "run 0.9" );
-        }
-    }
-
+    // Walks to the lion and attacks it until its 20 health is gone.
     void KillLion() {
         Do( "joy 0 1", "run 1.5", "joy 0 0" );
-        Attacks( 4 );
+        for ( int i = 0; i < 4; i++ ) {
+            Do( "press PlayerAttack", "run 0.9" );
+        }
     }
 
     Vector3 Position() {
