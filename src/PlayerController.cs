@@ -276,7 +276,7 @@ public class PlayerController:MonoBehaviour {
                     player.transform.Translate( Vector3.up * runSpeed * 0.4f * Time.deltaTime * gm.JoyPos.y );
                     player.transform.Translate( transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y * 0.2f );
                 }
-                else if ( gm.JoyPos.y < -0.2f ) {
+                else if ( gm.JoyPos.y < 0.2f ) {
                     animstate = 1;
                     player.transform.Translate( Vector3.down * runSpeed * 0.09f * Time.deltaTime * -gm.JoyPos.y );
                     rbpl.velocity = new Vector3( rbpl.velocity.x, runSpeed * -0.17f, rbpl.velocity.z );
@@ -300,11 +300,11 @@ public class PlayerController:MonoBehaviour {
 
                     if ( gm.JoyPos.y > 0.2f ) {
                         animstate = 1;
-                        vel += transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y;
+                        vel += transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y;
                     }
                     else if ( gm.JoyPos.y < 0.2f ) {
                         animstate = 5;///walk назад
-                        vel += transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y /2f;
+                        vel += transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y /2f;
                     }
 
                     player.transform.Translate( vel );

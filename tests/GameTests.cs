@@ -38,7 +38,7 @@ public class GameTests : IDisposable {
 
     // Walks to the lion and attacks it until its 20 health is gone.
     void KillLion() {
-        Do( "joy 0 1", "run 1.5", "joy 0 0" );
+        Do( "joy 0 1", "run 1.7", "joy 0 0" );
         for ( int i = 0; i < 4; i++ ) {
             Do( "press PlayerAttack", "run 0.9" );
         }
@@ -86,11 +86,13 @@ public class GameTests : IDisposable {
         Do( "joy 1 0", "run 0.5" );
         Assert.Equal( 90f, host.pc.player.transform.rotation.eulerAngles.y, 1 );
         Assert.Equal( 0f, Position().x );
-        Do( "joy 0 1", "run 0.5" );
-        Assert.True( Position().x > 3f );
+        // Ground speed is runSpeed a second, whatever the frame rate.
+        float speed = host.pc.runSpeed;
+        Do( "joy 0 1", "run 1" );
+        Assert.InRange( Position().x, speed - 0.1f, speed + 0.1f );
         Assert.Equal( 0f, Position().z, 2 );
         Do( "joy 0 -1", "run 0.5" );
-        Assert.True( Position().x < 3f );
+        Assert.True( Position().x < speed - 1f );
     }
 
     [Fact]
@@ -155,7 +157,7 @@ public class GameTests : IDisposable {
         Play();
         Do( "press PlayerAttack", "run 0.9" );
         Assert.Equal( 20, Bot( 0 ).healthCurrent );
-        Do( "joy 0 1", "run 1.5", "joy 0 0" );
+        Do( "joy 0 1", "run 1.7", "joy 0 0" );
         int energy = host.pc.energyCurrent;
         Do( "press PlayerAttack" );
         Assert.Equal( 15, Bot( 0 ).healthCurrent );
@@ -183,7 +185,7 @@ public class GameTests : IDisposable {
     [Fact]
     public void EatingTheFoodAndDrinkingTheWater() {
         Play();
-        Do( "joy 0 1", "run 0.35", "joy 0 0", "run 0.1" );
+        Do( "joy 0 1", "run 0.45", "joy 0 0", "run 0.1" );
         Assert.True( host.pc.btnFood.activeSelf );
         Do( "press PlayerFood", "run 1" );
         Assert.Equal( 28, host.pc.healthCurrent );
@@ -202,7 +204,7 @@ public class GameTests : IDisposable {
     [Fact]
     public void DrinkingOnlyOnceIn30Seconds() {
         Play();
-        Do( "joy 1 0", "run 0.5", "joy 0 1", "run 1", "joy 0 0", "run 0.1", "press PlayerFood", "run 1" );
+        Do( "joy 1 0", "run 0.5", "joy 0 1", "run 1.2", "joy 0 0", "run 0.1", "press PlayerFood", "run 1" );
         Assert.Equal( 28, host.pc.healthCurrent );
         Do( "press PlayerFood", "run 1" );
         Assert.Equal( 28, host.pc.healthCurrent );
@@ -214,7 +216,7 @@ public class GameTests : IDisposable {
     [Fact]
     public void FoodButtonWaitsForTheAttack() {
         Play();
-        Do( "joy 0 1", "run 0.35", "joy 0 0", "run 0.1", "press PlayerAttack", "run 0.3", "press PlayerFood", "run 1" );
+        Do( "joy 0 1", "run 0.45", "joy 0 0", "run 0.1", "press PlayerAttack", "run 0.3", "press PlayerFood", "run 1" );
         Assert.NotNull( GameObject.Find( "Food" ) );
         Do( "press PlayerFood", "run 1" );
         Assert.Null( GameObject.Find( "Food" ) );
