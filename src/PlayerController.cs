@@ -302,7 +302,7 @@ public class PlayerController:MonoBehaviour {
                         animstate = 1;
                         vel += transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y;
                     }
-                    else if ( gm.JoyPos.y < 0.2f ) {
+                    else if ( gm.JoyPos.y < -0.2f ) {
                         animstate = 5;///walk назад
                         vel += transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y /2f;
                     }
