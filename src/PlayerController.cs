@@ -376,7 +376,7 @@ public class PlayerController:MonoBehaviour {
         if ( PTC.coltag == "waterfood" ) {
             
             // Drinking is limited to once per 30 s by watertimer and gives +3 health, energy and
-            // food; only food is capped.
+            // food; energy is not capped here.
             if ( watertimer <= 0 ) {
 
                 btnwater.SetActive( true );
@@ -389,6 +389,9 @@ public class PlayerController:MonoBehaviour {
                     foodCurrent += 3;
                     if ( foodCurrent >= foodMax ) {
                         foodCurrent = foodMax;
+                    }
+                    if ( healthCurrent >= healthMax ) {
+                        healthCurrent = healthMax;
                     }
 
                     btnFood.SetActive( false );
@@ -408,7 +411,7 @@ public class PlayerController:MonoBehaviour {
         }
 
 
-        // Eating destroys the food object; health and energy are not capped here.
+        // Eating destroys the food object; energy is not capped here.
         if ( PTC.coltag == "food" && PTC.colobj != null ) {
 
             btnFood.SetActive( true );
@@ -421,6 +424,9 @@ public class PlayerController:MonoBehaviour {
                 foodCurrent += 3;
                 if ( foodCurrent >= foodMax ) {
                     foodCurrent = foodMax;
+                }
+                if ( healthCurrent >= healthMax ) {
+                    healthCurrent = healthMax;
                 }
 
                 Destroy( PTC.colobj );
