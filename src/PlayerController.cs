@@ -276,7 +276,7 @@ public class PlayerController:MonoBehaviour {
                     player.transform.Translate( Vector3.up * runSpeed * 0.4f * Time.deltaTime * gm.JoyPos.y );
                     player.transform.Translate( transform.forward * runSpeed * Time.deltaTime * gm.JoyPos.y * 0.2f );
                 }
-                else if ( gm.JoyPos.y < 0.2f ) {
+                else if ( gm.JoyPos.y < -0.2f ) {
                     animstate = 1;
                     player.transform.Translate( Vector3.down * runSpeed * 0.09f * Time.deltaTime * -gm.JoyPos.y );
                     rbpl.velocity = new Vector3( rbpl.velocity.x, runSpeed * -0.17f, rbpl.velocity.z );
