@@ -16,6 +16,6 @@ public class Bar:MonoBehaviour {
         if ( pcur > pmax ) pcur = pmax;
         if ( pcur < 0 ) pcur = 0;
 
-        transform.localScale = new Vector3( (float)pcur / (float)pmax, 1f, 1f );
+        transform.localScale = new Vector3( (float)pcur / pmax, 1f, 1f );
     }
 }

@@ -19,7 +19,7 @@ public class HealthIndicator : MonoBehaviour {
 
         // Health bar fill; proc is clamped at 0 when health goes negative, so the two scales stay
         // within 0..1 below zero health.
-        proc = (float)botc.healthCurrent / (float)botc.healthMax;
+        proc = (float)botc.healthCurrent / botc.healthMax;
         if ( proc < 0 ) proc = 0;
 
         ind.localScale = new Vector3( proc, 1f, 1f );
