@@ -74,7 +74,7 @@ public class PlayerController:MonoBehaviour {
     public Transform L1TR;
     public Transform L2TR;
 
-    float maxspeed;
+    float baseSpeed;
 
     float eattimer;
     float eatf;
@@ -662,7 +662,7 @@ public class PlayerController:MonoBehaviour {
 
 
         // Speed grows with energy: energy 100 adds 4 to the base speed, e.g. base 5 gives 9.
-        runSpeed = energyCurrent / 25f + maxspeed;
+        runSpeed = energyCurrent / 25f + baseSpeed;
 
         if ( gm.JoyPos.x == 0 && gm.JoyPos.y == 0 ) {
             GameObject.Find( "SingleJoyBack" ).GetComponent<GUITexture>().color = new Color( 1f, 1f, 1f, 0 );
@@ -716,7 +716,7 @@ public class PlayerController:MonoBehaviour {
     void Awake() {
         // The inspector runSpeed becomes the base speed before UpdateMovement starts changing
         // runSpeed.
-        maxspeed = runSpeed;
+        baseSpeed = runSpeed;
         trforlocalscale = trForward.localScale;
 
         animals = GameObject.FindGameObjectsWithTag( "Animal" );
