@@ -574,7 +574,7 @@ public class PlayerController:MonoBehaviour {
 
     }
 
-    float t;
+    float tfood;
     int lvl;
 
 
@@ -632,9 +632,9 @@ public class PlayerController:MonoBehaviour {
 
 
         // Every 3 s food drops by 1; once food is at 0, each tick costs 1 health instead.
-        t += Time.deltaTime;
-        if ( t > 3f ) {
-            t = 0;
+        tfood += Time.deltaTime;
+        if ( tfood > 3f ) {
+            tfood = 0;
 
             foodCurrent -= 1;
             if ( foodCurrent <= 0 ) {
