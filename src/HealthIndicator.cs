@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class HealthIndicator : MonoBehaviour {
-    GameObject p;
+    GameObject cam;
 
     public BotController botc;
 
@@ -12,7 +12,7 @@ public class HealthIndicator : MonoBehaviour {
     public float proc;
 
     void Awake() {
-        p = GameObject.Find( "Camera" );
+        cam = GameObject.Find( "Camera" );
     }
 
     void Update() {
@@ -25,7 +25,7 @@ public class HealthIndicator : MonoBehaviour {
         ind.localScale = new Vector3( proc, 1f, 1f );
         indb.localScale = new Vector3( 1f - proc, 1f, 1f );
 
-        transform.LookAt( p.transform.position );
+        transform.LookAt( cam.transform.position );
 
     }
 }
