@@ -12,9 +12,9 @@ public class Optimizer:MonoBehaviour {
 
     public string gtag;
 
-    int x;
-    GameObject[] g;
-    Transform[] trg;
+    int cursor;
+    GameObject[] objs;
+    Transform[] trObjs;
 
     Vector3 vdist;
 
@@ -22,41 +22,41 @@ public class Optimizer:MonoBehaviour {
 
     void Start() {
         tr = transform;
-        g = GameObject.FindGameObjectsWithTag( gtag );
+        objs = GameObject.FindGameObjectsWithTag( gtag );
 
-        trg = new Transform[g.Length];
+        trObjs = new Transform[objs.Length];
 
-        for ( int i=0; i < g.Length; i++ ) {
-            trg[i] = g[i].transform;
+        for ( int i=0; i < objs.Length; i++ ) {
+            trObjs[i] = objs[i].transform;
         }
 
-        Debug.Log( "<color=red>LOD OBJS = " + g.Length + "</color>" );
+        Debug.Log( "<color=red>LOD OBJS = " + objs.Length + "</color>" );
     }
 
     void Update() {
 
-        // The cursor x persists across frames; with steps larger than the object count some
+        // The cursor persists across frames; with steps larger than the object count some
         // objects are checked twice in one frame.
-        if ( on && g.Length > 0 ) {
+        if ( on && objs.Length > 0 ) {
 
             for ( int i = 1; i <= steps; i++ ) {
-                x++;
-                if ( x >= g.Length ) x = 0;
+                cursor++;
+                if ( cursor >= objs.Length ) cursor = 0;
 
-                if ( g[x]!=null ) {
+                if ( objs[cursor]!=null ) {
 
-                    vdist = trg[x].position - tr.position;
+                    vdist = trObjs[cursor].position - tr.position;
 
                     // Objects exactly at sqrDist flip both ways, so an object at that distance is
                     // toggled on every check.
-                    if ( g[x].activeSelf ) {
+                    if ( objs[cursor].activeSelf ) {
                         if ( vdist.sqrMagnitude >= sqrDist ) {
-                            g[x].SetActive( false );
+                            objs[cursor].SetActive( false );
                         }
                     }
                     else {
                         if ( vdist.sqrMagnitude <= sqrDist ) {
-                            g[x].SetActive( true );
+                            objs[cursor].SetActive( true );
                         }
                     }
 
