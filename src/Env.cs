@@ -15,25 +15,25 @@ public class Env:MonoBehaviour {
     Transform pltr;
     Transform camtr;
 
-    Vector3 vu;
+    Vector3 offset;
 
     float t;
-    float rr;
+    float range;
 
     GameObject go;
 
     public float raint;
 
     void Awake() {
-        rr = 3f;
-        vu = new Vector3( 0f, 5f, 0f );
+        range = 3f;
+        offset = new Vector3( 0f, 5f, 0f );
 
         pltr = GameObject.Find( "Player" ).transform;
         camtr = GameObject.Find( "Camera" ).transform;
     }
 
     /// <summary>
-    /// Spawns three drops every 0.1 s within ±rr (3) on x and z, each turned toward the camera on
+    /// Spawns three drops every 0.1 s within ±range (3) on x and z, each turned toward the camera on
     /// the y axis only and parented here so they follow the player.
     /// </summary>
     public void Rain() {
@@ -42,7 +42,7 @@ public class Env:MonoBehaviour {
             t = 0f;
 
             for ( int i = 0; i < 3; i++ ) {
-                go = Instantiate( rain, transform.position + new Vector3( Random.Range( -rr, rr ), 0f, Random.Range( -rr, rr ) ), transform.rotation ) as GameObject;
+                go = Instantiate( rain, transform.position + new Vector3( Random.Range( -range, range ), 0f, Random.Range( -range, range ) ), transform.rotation ) as GameObject;
                 go.transform.LookAt( camtr );
                 go.transform.rotation = Quaternion.Euler( 0f, go.transform.rotation.eulerAngles.y, 0f );
                 go.transform.parent = transform;
@@ -59,7 +59,7 @@ public class Env:MonoBehaviour {
             on = true;
         }
 
-        transform.position = pltr.position + vu;
+        transform.position = pltr.position + offset;
 
         if ( on ) {
     
