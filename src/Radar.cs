@@ -15,7 +15,7 @@ public class Radar:MonoBehaviour {
 
     float x;
     float y;
-    float a;
+    float angle;
 
     void Awake() {
 
@@ -28,10 +28,10 @@ public class Radar:MonoBehaviour {
     void Update() {
 
         // The radar turns with the player's heading so that forward stays up.
-        a = pltr.transform.rotation.eulerAngles.y;
+        angle = pltr.transform.rotation.eulerAngles.y;
         
        
-            transform.rotation = Quaternion.Euler( 0, 0, a );
+            transform.rotation = Quaternion.Euler( 0, 0, angle );
         int i;
         // All dots are cleared first, so animals beyond the radar count or destroyed ones stay
         // hidden.
@@ -69,7 +69,7 @@ public class Radar:MonoBehaviour {
 
 
 
-                a = pltr.rotation.eulerAngles.y;
+                angle = pltr.rotation.eulerAngles.y;
 
 
                 // Dots use raw world x and z offsets with no scaling.
